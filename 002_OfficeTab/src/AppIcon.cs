@@ -1,0 +1,44 @@
+/*
+ * Loads the app icon and logo from resources embedded in the assembly, returning null instead of
+ * throwing when a resource is missing or unreadable.
+ */
+using System.Drawing;
+using System.IO;
+
+namespace OfficeTab
+{
+    /// <summary>
+    /// Iconița și logo-ul Office Tab, încărcate din resursele încorporate.
+    /// </summary>
+    internal static class AppIcon
+    {
+        public static Icon Load(int size)
+        {
+            try
+            {
+                using (Stream s = typeof(AppIcon).Assembly.GetManifestResourceStream("OfficeTab.ico"))
+                {
+                    // Load(16) asks for a 16×16 image; the Icon constructor picks the frame in the
+                    // .ico closest to that size.
+                    if (s != null) return new Icon(s, size, size);
+                }
+            }
+            catch { }
+            // Reached when the resource is missing or loading fails; callers must handle null.
+            return null;
+        }
+
+        public static Image LoadLogo()
+        {
+            try
+            {
+                using (Stream s = typeof(AppIcon).Assembly.GetManifestResourceStream("OfficeTab.png"))
+                {
+                    if (s != null) return new Bitmap(s);
+                }
+            }
+            catch { }
+            return null;
+        }
+    }
+}
