@@ -20,6 +20,27 @@ namespace OfficeTab {
         private readonly TextBox _email;
         private readonly CheckBox _details;
 
+        public ReportForm(Exception error, string logPath) : base(Lang.T(error != null ? "ErrTitle" : "SupTitle")) {
+            _error = error;
+            _logPath = logPath;
+            AddTitle(Lang.T(error != null ? "ErrTitle" : "SupTitle"));
+            AddText(Lang.T(error != null ? "ErrIntro" : "SupIntro"), 36);
+            _what = AddField(Lang.T(error != null ? "RepWhat" : "RepDescribe"), Pad, Width_ - Pad * 2, true, 80);
+            // The 108 covers the 18-pixel caption, the 80-pixel box and a 10-pixel gap.
+            Y += 108;
+            _email = AddField(Lang.T("FbEmail"), Pad, Width_ - Pad * 2);
+            Y += 50;
+            _details = AddCheck(Lang.T("RepDetails"), false);
+            AddLink(Lang.T("RepOpenLog"), logPath);
+            Y += 6;
+
+            AddButtons(
+                Btn(Lang.T("RepSend"), (s, e) => Send()),
+                Btn(Lang.T("Close"), (s, e) => Close())
+            );
+            Finish();
+        }
+
         private void Send() {
             var fields = new Dictionary<string, object> {
                 { "description", Opt(_what) },
