@@ -46,6 +46,7 @@ namespace OfficeTab {
                 Text = text,
                 Font = new Font("Segoe UI Semibold", 13f),
                 AutoSize = true,
+                UseMnemonic = false,
             };
             l.Location = new Point(Pad + 52, Y + 6);
             Controls.Add(l);
