@@ -66,9 +66,15 @@ namespace OfficeTab.Tests {
                 var form = Open(new PrivacyForm());
                 Ui.Answering(DialogResult.Yes, () => Ui.Click(form, Lang.T("PrivDelete")));
                 Assert.Contains(Telemetry.InstallId, server.WaitFor("delete").Single());
-                Ui.Click(form, Lang.T("Close"));
+                // Closed by the title bar's button: the deletion's consent holds all the same.
+                form.Close();
                 Assert.Contains("\"stats\": \"False\"", server.WaitFor("consent").Single());
                 Assert.False(Telemetry.ConsentStats);
+
+                form = Open(new PrivacyForm());
+                Ui.Find<CheckBox>(form, Lang.T("RegConsentStats")).Checked = true;
+                Ui.Click(form, Lang.T("Close"));
+                Assert.Contains("\"stats\": \"True\"", server.WaitFor("consent", 2)[1]);
             }
         }
 

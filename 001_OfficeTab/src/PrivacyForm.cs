@@ -38,11 +38,13 @@ namespace OfficeTab {
                     // Nothing happens unless the user answers Yes.
                     if (MessageBox.Show(this, Lang.T("PrivDeleteConfirm"), "Office Tab", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes) return;
                     Telemetry.RequestDeletion();
-                    // Unticking changes only the boxes; the stored consents update when Close is
-                    // pressed. If either consent was true, that counts as a change and the new
-                    // consent is sent.
+                    // The boxes are unticked and both consents are stored and sent at once, so they
+                    // stay withdrawn however the dialog is then closed.
                     stats.Checked = false;
                     contact.Checked = false;
+                    Telemetry.ConsentStats = false;
+                    Telemetry.ConsentContact = false;
+                    Telemetry.SendConsent();
                     MessageBox.Show(this, Lang.T("PrivDeleted"), "Office Tab", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 })
             );

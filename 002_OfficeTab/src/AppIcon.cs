@@ -34,7 +34,9 @@ namespace OfficeTab
             {
                 using (Stream s = typeof(AppIcon).Assembly.GetManifestResourceStream("OfficeTab.png"))
                 {
-                    if (s != null) return new Bitmap(s);
+                    // A Bitmap needs its stream for as long as it lives, so a copy is returned
+                    // that is free of the stream disposed here.
+                    if (s != null) using (var logo = new Bitmap(s)) return new Bitmap(logo);
                 }
             }
             catch { }
