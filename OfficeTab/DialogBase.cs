@@ -17,7 +17,7 @@ namespace OfficeTab {
         /// Vertical layout cursor in 96-DPI pixels; it starts at the top padding and only grows.
         /// </summary>
         protected int Y = Pad;
-        protected const int Width_ = 520;
+        protected const int DialogWidth = 520;
 
         protected DialogBase(string title) {
             Text = title;
@@ -32,7 +32,7 @@ namespace OfficeTab {
             Font = new Font("Segoe UI", 9f);
             BackColor = Color.White;
             Icon = AppIcon.Load(32);
-            ClientSize = new Size(Width_, 400);
+            ClientSize = new Size(DialogWidth, 400);
         }
 
         protected Label AddTitle(string text) {
@@ -56,7 +56,7 @@ namespace OfficeTab {
 
         protected Label AddText(string text, int height, Color? color = null) {
             var l = new Label { Text = text };
-            int width = Width_ - Pad * 2;
+            int width = DialogWidth - Pad * 2;
             // The height is the larger of the requested minimum and the wrapped text height. That
             // height is measured at the 472-pixel content width (520 minus two paddings), plus one
             // extra line of font height as slack.
@@ -86,7 +86,7 @@ namespace OfficeTab {
 
         protected CheckBox AddCheck(string text, bool isChecked) {
             var cb = new CheckBox { Text = text, Checked = isChecked };
-            int width = Width_ - Pad * 2;
+            int width = DialogWidth - Pad * 2;
             // 26 pixels are reserved for the check glyph, and the height never drops below Pad
             // (24).
             int h = Math.Max(Pad, TextRenderer.MeasureText(text, Font, new Size(width - 26, int.MaxValue), TextFormatFlags.WordBreak).Height + Font.Height);
@@ -119,7 +119,7 @@ namespace OfficeTab {
         /// a short first caption spans 400–496 and the next button ends at 390.
         /// </summary>
         protected void AddButtons(params Tuple<string, EventHandler>[] buttons) {
-            int x = Width_ - Pad;
+            int x = DialogWidth - Pad;
             for (int i = 0; i < buttons.Length; i++) {
                 var b = new Button { Text = buttons[i].Item1 };
                 // ширина по тексту + воздух с обеих сторон
@@ -146,7 +146,7 @@ namespace OfficeTab {
         protected void Finish() {
             // Adds 30 for the button row, which AddButtons placed at Y without advancing it, plus
             // the bottom padding.
-            ClientSize = new Size(Width_, Y + 30 + Pad);
+            ClientSize = new Size(DialogWidth, Y + 30 + Pad);
         }
 
         /// <summary>

@@ -44,11 +44,11 @@ namespace OfficeTab {
             Controls.Add(hint);
             Y += 32;
 
-            _improve = AddField(Lang.T("FbImprove"), Pad, Width_ - Pad * 2, true, 56);
+            _improve = AddField(Lang.T("FbImprove"), Pad, DialogWidth - Pad * 2, true, 56);
             // Multiline fields also leave Y unchanged. The 84 covers the 18-pixel caption, the
             // 56-pixel box and a 10-pixel gap.
             Y += 84;
-            _missing = AddField(Lang.T("FbMissing"), Pad, Width_ - Pad * 2, true, 56);
+            _missing = AddField(Lang.T("FbMissing"), Pad, DialogWidth - Pad * 2, true, 56);
             Y += 84;
 
             var recLabel = new Label { Text = Lang.T("FbRecommend"), AutoSize = true, Location = new Point(Pad, Y + 3) };
@@ -64,7 +64,7 @@ namespace OfficeTab {
             _recommended = new CheckBox { Text = Lang.T("FbRecommended"), AutoSize = true, Location = new Point(Pad, Y) };
             Controls.Add(_recommended);
             Y += 30;
-            _email = AddField(Lang.T("FbEmail"), Pad, Width_ - Pad * 2);
+            _email = AddField(Lang.T("FbEmail"), Pad, DialogWidth - Pad * 2);
             Y += 50;
 
             AddButtons(

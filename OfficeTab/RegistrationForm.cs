@@ -28,7 +28,7 @@ namespace OfficeTab {
 
             // Two columns with a 12-pixel gap: (520 − 48 − 12) / 2 = 230, so the left column spans
             // 24–254 and the right one starts at 266.
-            int half = (Width_ - Pad * 2 - 12) / 2;
+            int half = (DialogWidth - Pad * 2 - 12) / 2;
             _first = AddField(Lang.T("RegFirstName"), Pad, half);
             _last  = AddField(Lang.T("RegLastName"), Pad + half + 12, half);
             // AddField does not advance Y. The 50 covers the 18-pixel caption, the 23-pixel box

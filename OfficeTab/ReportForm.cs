@@ -25,10 +25,10 @@ namespace OfficeTab {
             _logPath = logPath;
             AddTitle(Lang.T(error != null ? "ErrTitle" : "SupTitle"));
             AddText(Lang.T(error != null ? "ErrIntro" : "SupIntro"), 36);
-            _what = AddField(Lang.T(error != null ? "RepWhat" : "RepDescribe"), Pad, Width_ - Pad * 2, true, 80);
+            _what = AddField(Lang.T(error != null ? "RepWhat" : "RepDescribe"), Pad, DialogWidth - Pad * 2, true, 80);
             // The 108 covers the 18-pixel caption, the 80-pixel box and a 10-pixel gap.
             Y += 108;
-            _email = AddField(Lang.T("FbEmail"), Pad, Width_ - Pad * 2);
+            _email = AddField(Lang.T("FbEmail"), Pad, DialogWidth - Pad * 2);
             Y += 50;
             _details = AddCheck(Lang.T("RepDetails"), false);
             AddLink(Lang.T("RepOpenLog"), logPath);
