@@ -48,7 +48,7 @@ namespace OfficeTab {
             Controls.Add(name);
 
             var version = new Label {
-                Text = Lang.T("Version") + " 1.0.1",
+                Text = Lang.T("Version") + " " + AppInfo.Version,
                 ForeColor = Color.FromArgb(96, 96, 96),
                 AutoSize = true,
                 Location = new Point(106, 58),

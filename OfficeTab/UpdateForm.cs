@@ -24,7 +24,7 @@ namespace OfficeTab
             _info = info;
 
             AddTitle(Lang.T("UpdTitle"));
-            AddText(string.Format(Lang.T("UpdIntro"), info.Version, "1.0.1"), 52);
+            AddText(string.Format(Lang.T("UpdIntro"), info.Version, AppInfo.Version), 52);
             if (!string.IsNullOrEmpty(info.Notes))
             {
                 AddText(Lang.T("UpdNotes"), 18);
