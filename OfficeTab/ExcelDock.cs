@@ -62,11 +62,11 @@ namespace OfficeTab
         }
 
         // True while a visible Backstage (File) view is a direct child of the window.
-        public static bool IsBackstageOpen(IntPtr xl)
+        public static bool IsBackstageOpen(IntPtr host)
         {
             // Only direct children are walked, from GW_CHILD along GW_HWNDNEXT, so a Backstage
             // window nested deeper is not found.
-            for (IntPtr h = NativeMethods.GetWindow(xl, NativeMethods.GW_CHILD);
+            for (IntPtr h = NativeMethods.GetWindow(host, NativeMethods.GW_CHILD);
                  h != IntPtr.Zero; h = NativeMethods.GetWindow(h, NativeMethods.GW_HWNDNEXT))
             {
                 if (NativeMethods.IsWindowVisible(h)
@@ -79,25 +79,25 @@ namespace OfficeTab
         // Move this host's content down by gap and return the free strip
         // in screen coordinates - Empty when the host is not recognised or
         // its layout does not match.
-        public static Rectangle EnsureGap(IntPtr top, int gap)
+        public static Rectangle EnsureGap(IntPtr host, int gap)
         {
-            string cls = NativeMethods.GetClassNameOf(top);
-            if (cls == ExcelFrame) return EnsureGapExcel(top, gap);
-            if (cls == WordFrame) return EnsureGapSimple(top, gap, WordContentClass);
-            if (cls == PowerPointFrame) return EnsureGapSimple(top, gap, PowerPointContentClass);
+            string cls = NativeMethods.GetClassNameOf(host);
+            if (cls == ExcelFrame) return EnsureGapExcel(host, gap);
+            if (cls == WordFrame) return EnsureGapSimple(host, gap, WordContentClass);
+            if (cls == PowerPointFrame) return EnsureGapSimple(host, gap, PowerPointContentClass);
             return Rectangle.Empty;
         }
 
         // Word and PowerPoint: the content window is moved down from the
         // bottom of the topmost dock container.
-        private static Rectangle EnsureGapSimple(IntPtr top, int gap, string contentClass)
+        private static Rectangle EnsureGapSimple(IntPtr host, int gap, string contentClass)
         {
             // dockBottom stays -1 when no dock is found, and rootTop starts at int.MaxValue so the
             // first visible dock always sets it.
             IntPtr content = IntPtr.Zero;
             int dockBottom = -1;
             int rootTop = int.MaxValue;
-            for (IntPtr h = NativeMethods.GetWindow(top, NativeMethods.GW_CHILD);
+            for (IntPtr h = NativeMethods.GetWindow(host, NativeMethods.GW_CHILD);
                  h != IntPtr.Zero; h = NativeMethods.GetWindow(h, NativeMethods.GW_HWNDNEXT))
             {
                 if (!NativeMethods.IsWindowVisible(h)) continue;
@@ -107,7 +107,7 @@ namespace OfficeTab
                 if (cls == contentClass) content = h;
                 else if (cls == DockClass)
                 {
-                    RECT r = ClientRectOf(top, h);
+                    RECT r = ClientRectOf(host, h);
                     // Keeps the bottom of the topmost dock: docks with tops 0 and 120 and bottoms
                     // 90 and 150 give dockBottom 90.
                     if (r.Top < rootTop) { rootTop = r.Top; dockBottom = r.Bottom; }
@@ -116,11 +116,11 @@ namespace OfficeTab
             if (content == IntPtr.Zero || dockBottom < 0) return Rectangle.Empty;
             // The content is expected to start exactly at dockBottom; shrinking keeps its bottom
             // edge where it was.
-            if (!ShiftIfNeeded(top, content, dockBottom, gap, true)) return Rectangle.Empty;
+            if (!ShiftIfNeeded(host, content, dockBottom, gap, true)) return Rectangle.Empty;
 
-            RECT client; NativeMethods.GetClientRect(top, out client);
+            RECT client; NativeMethods.GetClientRect(host, out client);
             POINT p = new POINT { X = 0, Y = dockBottom };
-            NativeMethods.ClientToScreen(top, ref p);
+            NativeMethods.ClientToScreen(host, ref p);
             // The client rectangle starts at 0, so Right is the full client width. With dockBottom
             // 90, gap 24 and the client origin at screen (100,200), the result is (100,290) with
             // height 24.
@@ -185,20 +185,20 @@ namespace OfficeTab
 
         // Put this host back the way Office laid it out by posting a WM_SIZE
         // with its current client size, which makes it lay out its children again.
-        public static void Restore(IntPtr xl)
+        public static void Restore(IntPtr host)
         {
             // Windows that are closed or minimised are left alone.
-            if (xl == IntPtr.Zero || !NativeMethods.IsWindow(xl) || NativeMethods.IsIconic(xl)) return;
+            if (host == IntPtr.Zero || !NativeMethods.IsWindow(host) || NativeMethods.IsIconic(host)) return;
             RECT r;
-            if (!NativeMethods.GetClientRect(xl, out r)) return;
-            IntPtr cmd = NativeMethods.IsZoomed(xl) ? new IntPtr(SizeMaximized)
+            if (!NativeMethods.GetClientRect(host, out r)) return;
+            IntPtr cmd = NativeMethods.IsZoomed(host) ? new IntPtr(SizeMaximized)
                                                     : new IntPtr(SizeRestored);
             // The height goes into the high word and the width into the low word. A client size of
             // 1200x800 gives (800 << 16) | 1200.
             IntPtr lp = new IntPtr((r.Bottom << 16) | (r.Right & 0xFFFF)); // height high, width low
 
             // PostMessage returns before the host has laid anything out.
-            NativeMethods.PostMessage(xl, WmSize, cmd, lp);
+            NativeMethods.PostMessage(host, WmSize, cmd, lp);
         }
 
         // ---- internal ----------------------------------------------------
@@ -207,9 +207,9 @@ namespace OfficeTab
         // makes the call idempotent, and backs off if Office rearranged the
         // window. shrink trims the height by gap; otherwise the window is only
         // moved.
-        private static bool ShiftIfNeeded(IntPtr xl, IntPtr h, int originalTop, int gap, bool shrink)
+        private static bool ShiftIfNeeded(IntPtr host, IntPtr h, int originalTop, int gap, bool shrink)
         {
-            RECT r = ClientRectOf(xl, h);
+            RECT r = ClientRectOf(host, h);
             // With originalTop 90 and gap 20, a top of 110 returns true without moving, a top of
             // 90 moves the window to 110, and any other top returns false.
             if (r.Top == originalTop + gap) return true;
